@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SpawnCircleBehavior : MonoBehaviour
+{
+    void Start() {
+        gameObject.SetActive(false);
+    }
+}

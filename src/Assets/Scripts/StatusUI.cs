@@ -1,0 +1,36 @@
+using UnityEngine;
+using TMPro;
+
+public class StatusUI : MonoBehaviour
+{
+    int health;
+    GameObject[] healthUIs;
+
+    [SerializeField]
+    private TextMeshProUGUI ptText;
+    [SerializeField]
+    private TextMeshProUGUI roundText;
+    // Start is called before the first frame update
+    void Start()
+    {
+        healthUIs = GameObject.FindGameObjectsWithTag("HealthUI");
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        health = PlayerStatus.health;
+        for (int i = 0; i < healthUIs.Length; i += 1) {
+            if (i <= health - 1) {
+                healthUIs[i].SetActive(true);
+            }
+            else {
+                healthUIs[i].SetActive(false);
+            }
+        }
+
+        ptText.GetComponent<TextMeshProUGUI>().text = PlayerStatus.points.ToString();
+
+        roundText.GetComponent<TextMeshProUGUI>().text = "Round:" + PlayerStatus.roundNum.ToString();
+    }
+}
