@@ -220,16 +220,14 @@ namespace UnityEngine
                 body.transform.position = new Vector3(p.x + body.velocity.x * dt, p.y + body.velocity.y * dt, p.z);
             }
             Triggers(objects.SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.enabled).ToList());
-            foreach (var behaviour in objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
+            // Like Unity: the Starts still due run before any Update; one enabled during Update starts next frame.
+            var behaviours = objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            foreach (var behaviour in behaviours.Where(b => !b.started && b.enabled && b.gameObject.activeInHierarchy))
             {
-                if (!behaviour.enabled || !behaviour.gameObject.activeInHierarchy) continue;
-                if (!behaviour.started)
-                {
-                    behaviour.started = true;
-                    behaviour.Call("Start");
-                }
-                if (behaviour.enabled && behaviour.gameObject.activeInHierarchy) behaviour.Call("Update");
+                behaviour.started = true;
+                behaviour.Call("Start");
             }
+            foreach (var behaviour in behaviours.Where(b => b.started && b.enabled && b.gameObject.activeInHierarchy)) behaviour.Call("Update");
             foreach (var c in coroutines.ToList())
             {
                 coroutines.Remove(c);

@@ -11,6 +11,7 @@ namespace UnityEngine
         public static float Distance(Vector2 a, Vector2 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
         public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
+        public override string ToString() => $"({x}, {y})";
     }
 
     public record struct Vector3(float x, float y, float z)
@@ -27,6 +28,7 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 v, float d) => new(v.x * d, v.y * d, v.z * d);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public record struct Vector3Int(int x, int y, int z);
