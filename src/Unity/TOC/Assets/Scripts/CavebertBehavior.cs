@@ -75,7 +75,7 @@ public class CavebertBehavior : MonoBehaviour
                 {
                     ac.SetBool("isBackJump", true);
                     sr.flipX = true;
-                    transform.position += Vector3.left * .25f + Vector3.up * 1.45f;
+                    transform.position += Vector3.left * .25f + Vector3.up * 1.3f;
                     yield return new WaitForSeconds(.3f);
                     ac.SetBool("isBackJump", false);
                     sr.sprite = upright;
@@ -85,7 +85,7 @@ public class CavebertBehavior : MonoBehaviour
                 {
                     ac.SetBool("isBackJump", true);
                     sr.flipX = false;
-                    transform.position += Vector3.right * .25f + Vector3.up * 1.45f;
+                    transform.position += Vector3.right * .25f + Vector3.up * 1.3f;
                     yield return new WaitForSeconds(.3f);
                     ac.SetBool("isBackJump", false);
                     sr.sprite = upright;
