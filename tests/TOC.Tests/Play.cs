@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
@@ -41,6 +42,13 @@ public abstract class Play : IDisposable
 
     // Lets a spawner spawn one enemy as soon as it may.
     protected static T Unleash<T>() => Spawner<T>(("limit", 1), ("prob", 1f), ("time", -100f));
+
+    // A clone of the enemy a spawner spawns, put at (x, y).
+    protected static GameObject Spawn<T>(float x, float y)
+    {
+        var enemy = typeof(T).GetField("enemy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Get<T>(typeof(T).Name));
+        return UnityEngine.Object.Instantiate((GameObject)enemy, new Vector3(x, y, -3), Quaternion.identity);
+    }
 
     protected static void Run(float seconds)
     {
