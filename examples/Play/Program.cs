@@ -83,14 +83,15 @@ static class Program
             Report("Scene:", scene);
             return;
         }
-        foreach (var text in UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>()) Report(text.gameObject.name + " shows", $"\"{text.text}\"");
-        Report("Backdrops at:", string.Join(" ", GameObject.FindGameObjectsWithTag("Background").Select(b => $"x={MathF.Round(b.transform.position.x / 10) * 10}")));
+        foreach (var text in UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>().Where(t => t.text != ""))
+            Report(text.gameObject.name + " shows", $"\"{text.text}\"");
+        Report("Backdrops at:", string.Join(" ", GameObject.FindGameObjectsWithTag("Background").Select(b => $"x={(int)MathF.Round(b.transform.position.x / 10) * 10}")));
         var player = GameObject.FindGameObjectWithTag("Player");
         if (!player) return;
         Report("Hearts:", GameObject.FindGameObjectsWithTag("HealthUI").Length.ToString());
         Report("Player:", Place(player));
         var enemies = new[] { "CaveBert", "Dodo", "Frog" }.SelectMany(GameObject.FindGameObjectsWithTag)
-            .Select(e => $"{(e.tag == "CaveBert" && e.GetComponent<SpriteRenderer>().sprite.name == "boulder" ? "Boulder" : e.tag)} {Place(e)}");
+            .Select(e => $"{(e.tag == "CaveBert" && (e.GetComponent<SpriteRenderer>().sprite?.name ?? "boulder") == "boulder" ? "Boulder" : e.tag)} {Place(e)}");
         Report("Enemies:", string.Join(", ", enemies.DefaultIfEmpty("none")));
         Report("Spawn circles:", string.Join(", ", UnityEngine.Object.FindObjectsOfType<SpawnCircleBehavior>().Select(c => c.gameObject.name).DefaultIfEmpty("none")));
         Report("Disks:", string.Join(", ", new[] { "LeftDisk", "RightDisk" }.Select(GameObject.Find).Where(d => d)

@@ -103,10 +103,10 @@ public static class Scenes
         Set(Obj("StatusUI").AddComponent<StatusUI>(), ("ptText", Obj("Points").AddComponent<TextMeshProUGUI>()),
             ("roundText", Obj("Round").AddComponent<TextMeshProUGUI>()));
 
-        Enemy<CaveBertSpawner, CavebertBehavior>(prefabs, "CaveBert", -.4f, .01f, 20, 1, ("boulder", Art("boulder")),
+        Enemy<CaveBertSpawner, CavebertBehavior>(prefabs, "CaveBert", -.4f, .01f, 30, 1, ("boulder", Art("boulder")),
             ("upleft", Art("cavebert up-left")), ("upright", Art("cavebert up-right")), ("downleft", Art("cavebert down-left")),
             ("downright", Art("cavebert down-right")), ("caveJumpSound", Clip("cavebert hop", .3f)), ("caveFallSound", Clip("cavebert fall", 1.5f)));
-        Enemy<DodoSpawner, DodoBehavior>(prefabs, "Dodo", -.2f, .01f, 12, 1,
+        Enemy<DodoSpawner, DodoBehavior>(prefabs, "Dodo", -.2f, .01f, 40, 1,
             ("dodoJumpSound", Clip("dodo hop", .3f)), ("dodoDeathSound", Clip("dodo death", .5f)));
         Enemy<FrogSpawner, PurpleFrogBehavior>(prefabs, "Frog", -.2f, .01f, 8, 2, ("frogJumpSound", Clip("frog hop", .3f)));
 

@@ -114,7 +114,7 @@ public class EnemyTests : Play
     {
         OpenGame();
         var spawner = Spawner<DodoSpawner>(("limit", 1), ("prob", 1f));
-        Run(11);
+        Run(39);
         Assert.Empty(Tagged("Dodo"));
         Run(2.5f);
         Assert.Single(Tagged("Dodo"));
