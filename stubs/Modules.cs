@@ -17,11 +17,7 @@ namespace UnityEngine.Tilemaps
 
         public TileBase GetTile(Vector3Int cell) => tiles.GetValueOrDefault(cell);
 
-        public void SetTile(Vector3Int cell, TileBase tile)
-        {
-            if (tile == null) tiles.Remove(cell);
-            else tiles[cell] = tile;
-        }
+        public void SetTile(Vector3Int cell, TileBase tile) => tiles[cell] = tile;
 
         public void SwapTile(TileBase changeTile, TileBase newTile)
         {

@@ -143,7 +143,7 @@ namespace UnityEngine
                 ?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
     }
 
-    public class Coroutine
+    class Coroutine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
@@ -230,10 +230,12 @@ namespace UnityEngine
             foreach (var behaviour in behaviours.Where(b => b.started && b.enabled && b.gameObject.activeInHierarchy)) behaviour.Call("Update");
             foreach (var c in coroutines.ToList())
             {
-                coroutines.Remove(c);
-                if (c.owner.gameObject.destroyed) continue;
-                if (c.frame < frame && clock >= c.due - 1e-4) Resume(c);
-                else coroutines.Add(c);
+                if (c.owner.gameObject.destroyed) coroutines.Remove(c);
+                else if (c.frame < frame && clock >= c.due - 1e-4)
+                {
+                    coroutines.Remove(c);
+                    Resume(c);
+                }
             }
             foreach (var obj in doomed) Remove(obj);
             doomed.Clear();

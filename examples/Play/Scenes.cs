@@ -47,6 +47,7 @@ public static class Scenes
     static void Game()
     {
         var prefabs = Prefabs();
+        // The player stands .3 above its cube's centre; the child at its feet, and each enemy's, is .2 below it.
         var player = Obj("Player", -.05f, Top + CellHeight / 2 + .3f, 0, null, "Player");
         var feet = Obj("Feet", 0, -.5f, 0, player.transform);
         Body(player);
@@ -79,6 +80,7 @@ public static class Scenes
         Set(behavior, ("fall", Clip("fall", 1.5f)), ("tilemap", map), ("leftUp", Art("up-left")), ("rightUp", Art("up-right")),
             ("leftDown", Art("down-left")), ("rightDown", Art("down-right")));
 
+        // The disks hang beside the fifth row's end cubes, where a hop up off them falls; they fly above the top.
         var end = Obj("DiskEnd", -.05f, Top + CellHeight * 1.5f);
         GameObject Disk<T>(string name, float x, Transform parent) where T : MonoBehaviour, new()
         {
