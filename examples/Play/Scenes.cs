@@ -11,6 +11,7 @@ public static class Scenes
 {
     // The pyramid: 7 rows of cubes on a grid of 0.75 x 1.3 cells; row r holds cells (2k - r, -r).
     public const float CellWidth = .75f, CellHeight = 1.3f, Left = -.425f, Top = 3.35f;
+    public static Vector3Int[] Cubes => Enumerable.Range(0, 7).SelectMany(r => Enumerable.Range(0, r + 1).Select(k => new Vector3Int(2 * k - r, -r, 0))).ToArray();
 
     // Hop paths of the player: points[1..4] relative to where the hop starts, and a speed at
     // which the last step lands on the next cube, so that hops add up to no drift.
@@ -70,8 +71,7 @@ public static class Scenes
         var tiles = map.AddComponent<Tilemap>();
         tiles.cellSize = new Vector3(CellWidth, CellHeight, 0);
         var cube = new TileBase { name = "uncoloured" };
-        for (int r = 0; r < 7; r++)
-            for (int k = 0; k <= r; k++) tiles.SetTile(new Vector3Int(2 * k - r, -r, 0), cube);
+        foreach (var cell in Cubes) tiles.SetTile(cell, cube);
         map.AddComponent<TilemapCollider2D>();
         var placer = map.AddComponent<TilePlacer>();
         (placer.tiles, placer.oldTile) = (tiles, cube);

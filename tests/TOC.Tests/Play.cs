@@ -70,7 +70,7 @@ public abstract class Play : IDisposable
     protected static GameObject Player => GameObject.FindGameObjectWithTag("Player");
     protected static Vector3Int Cell => Player.GetComponent<PlayerBehavior>().playerCellPos;
     protected static Tilemap Map => GameObject.FindGameObjectWithTag("Map").GetComponent<Tilemap>();
-    protected static Vector3Int[] Cubes => Enumerable.Range(0, 7).SelectMany(r => Enumerable.Range(0, r + 1).Select(k => new Vector3Int(2 * k - r, -r, 0))).ToArray();
+    protected static Vector3Int[] Cubes => Scenes.Cubes;
     protected static T Get<T>(string name) => GameObject.Find(name).GetComponent<T>();
     protected static GameObject[] Tagged(string tag) => GameObject.FindGameObjectsWithTag(tag);
 }
