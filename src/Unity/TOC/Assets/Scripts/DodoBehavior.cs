@@ -94,6 +94,7 @@ public class DodoBehavior : MonoBehaviour
     }
 
     public void destroyDodo() {
+        if (ac.GetBool("isDead")) return;
         aSource.PlayOneShot(dodoDeathSound);
         ac.SetBool("isDead", true);
         StartCoroutine("delayDestroy");
