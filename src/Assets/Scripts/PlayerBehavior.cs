@@ -114,22 +114,22 @@ public class PlayerBehavior : MonoBehaviour
     }
 
     public static void DeleteEnemies() {
-        GameObject[] z = GameObject.FindGameObjectsWithTag("CaveBert");
-        if (z.Length >= 1) {
-            foreach (GameObject zz in z) {
-                GameObject.Destroy(zz.gameObject);
+        GameObject[] caveberts = GameObject.FindGameObjectsWithTag("CaveBert");
+        if (caveberts.Length >= 1) {
+            foreach (GameObject caveBert in caveberts) {
+                GameObject.Destroy(caveBert);
             }
         }
-        GameObject[] a = GameObject.FindGameObjectsWithTag("Dodo");
-        if (a.Length >= 1) {
-            foreach (GameObject aa in a) {
-                GameObject.Destroy(aa.gameObject);
+        GameObject[] dodos = GameObject.FindGameObjectsWithTag("Dodo");
+        if (dodos.Length >= 1) {
+            foreach (GameObject dodo in dodos) {
+                GameObject.Destroy(dodo);
             }
         }
-        GameObject[] x = GameObject.FindGameObjectsWithTag("Frog");
-        if (x.Length >= 1) {
-            foreach (GameObject xx in x) {
-                GameObject.Destroy(xx.gameObject);
+        GameObject[] frogs = GameObject.FindGameObjectsWithTag("Frog");
+        if (frogs.Length >= 1) {
+            foreach (GameObject frog in frogs) {
+                GameObject.Destroy(frog);
             }
         }
         
