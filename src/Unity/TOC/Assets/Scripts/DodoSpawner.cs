@@ -24,7 +24,7 @@ public class DodoSpawner : MonoBehaviour
     {
         if (Time.time - time >= Mathf.Max(7, timeDiff - PlayerStatus.roundNum * .4f)
             && GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerBehavior>().onMap
-            && UnityEngine.GameObject.FindGameObjectsWithTag("Dodo").Length < limit
+            && GameObject.FindGameObjectsWithTag("Dodo").Length < limit
             && UnityEngine.Random.Range(0f, 1f) < prob)
         {
             //circle lasts 1.5 sec then enemy spawns

@@ -22,7 +22,7 @@ public class FrogSpawner : MonoBehaviour
     {
         if (Time.time - time >= Mathf.Max(3, timeDiff - PlayerStatus.roundNum * .4f)
             && GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerBehavior>().onMap
-            && UnityEngine.GameObject.FindGameObjectsWithTag("Frog").Length < limit
+            && GameObject.FindGameObjectsWithTag("Frog").Length < limit
             && UnityEngine.Random.Range(0f, 1f) < prob)
         {
             //circle lasts 1.5 sec then enemy spawns
