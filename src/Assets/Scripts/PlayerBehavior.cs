@@ -42,7 +42,7 @@ public class PlayerBehavior : MonoBehaviour
     void Update()
     {
         kb = Keyboard.current;
-        playerCellPos = tilemap.GetComponent<Tilemap>().WorldToCell(new Vector3(transform.GetChild(0).transform.position.x,  transform.GetChild(0).transform.position.y));
+        playerCellPos = tilemap.GetComponent<Tilemap>().WorldToCell(new Vector3(transform.GetChild(0).position.x,  transform.GetChild(0).position.y));
         if (!GetComponent<JumpLeftUpBehavior>().enabled && !GetComponent<JumpRightUpBehavior>().enabled && !GetComponent<JumpRightDownBehavior>().enabled && !GetComponent<JumpLeftDownBehavior>().enabled && onMap) {
             ac.SetBool("IsDownJump", false);
             ac.SetBool("IsUpJump", false);
@@ -80,7 +80,7 @@ public class PlayerBehavior : MonoBehaviour
             }
         }
         else {
-            playerCellPos = tilemap.GetComponent<Tilemap>().WorldToCell(new Vector3(transform.GetChild(0).transform.position.x,  transform.GetChild(0).transform.position.y));
+            playerCellPos = tilemap.GetComponent<Tilemap>().WorldToCell(new Vector3(transform.GetChild(0).position.x,  transform.GetChild(0).position.y));
         }
     }
 

@@ -29,8 +29,8 @@ public class StatusUI : MonoBehaviour
             }
         }
 
-        ptText.GetComponent<TextMeshProUGUI>().text = PlayerStatus.points.ToString();
+        ptText.text = PlayerStatus.points.ToString();
 
-        roundText.GetComponent<TextMeshProUGUI>().text = "Round:" + PlayerStatus.roundNum.ToString();
+        roundText.text = "Round:" + PlayerStatus.roundNum.ToString();
     }
 }
