@@ -72,7 +72,7 @@ public class EnemyTests : Play
         var dodo = Spawn<DodoSpawner>(.7f, 2.7f);
         Press(keys.dKey, 1.5f);
         Assert.False(dodo);
-        Assert.Single(sounds, s => s == "dodo death");
+        Assert.Single(sounds, "dodo death");
         Assert.Equal(3, PlayerStatus.health);
     }
 
